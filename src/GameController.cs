@@ -362,7 +362,7 @@ public class GameController : MonoBehaviour
 
 
             // Prevents stacking a second exit prompt while a popup or loading screen exists.
-            if (!FindObjectOfType<GenericPopUp>() && !FindObjectOfType<Loading>())
+            if (!FindObjectOfType<GenericPopUp>() && !FindObjectOfType<Loadings>())
             {
                 GameObject popup2 = GameObject.Instantiate(popup) as GameObject;
                 popup2.name = "Exit";
@@ -507,13 +507,13 @@ public class GameController : MonoBehaviour
             {
                 if (menu.name == "MainMenu")
                 {
-                    if (!GameObject.Find("Exit")&& !FindObjectOfType<Loading>())
+                    if (!GameObject.Find("Exit")&& !FindObjectOfType<Loadings>())
                     {
                         GameObject tPopup = Instantiate(popup) as GameObject;
                         tPopup.name = "Exit";
 
                         tPopup.GetComponent<RectTransform>().SetParent(this.transform, false);
-                        tPopup.GetComponent<DialogBox>().SetPopUpDetails("Exit", "Do you want to exit?", "Yes", "No", "Quit the Game", null, null);
+                        tPopup.GetComponent<GenericPopUp>().setPopUp("Exit", "Do you want to exit?", "Yes", "quit");
                         AdsManager.Instance.OnExitScreen();
                         
 
@@ -599,6 +599,7 @@ public class GameController : MonoBehaviour
 
     public void UpdateEnergy(int inc)
     {
+        setHeaderUI("energy", inc);
     }
 
     public void PurchaseEnergy()

@@ -211,7 +211,7 @@ public class GamePlayController : MonoBehaviour {
     }
 
     /// <summary>
-    /// LevelBonus is set to the running score here, overwriting anything addBonus added. The result
+    /// LevelBonus is set to the running bonus here, overwriting anything addBonus added. The result
     /// screen reads LevelBonus as the bonus cash.
     /// </summary>
     public void addScoreBonus(int score, int bonus)
@@ -220,7 +220,7 @@ public class GamePlayController : MonoBehaviour {
         myBonus = myBonus + bonus;
         scoreTxt.text = myScore.ToString();
         PlayerPrefs.SetInt("PlayerGameScore", myScore);
-        PlayerPrefs.SetInt("LevelBonus", myScore);
+        PlayerPrefs.SetInt("LevelBonus", myBonus);
     }
 
     void testLoadMain()

@@ -128,7 +128,6 @@ public class GameUp : MonoBehaviour {
         RewardPanel.SetActive(true);
         LeanTween.scale(RewardPanel, Vector3.one, .5f).setEase(LeanTweenType.easeOutBack);
         tempVal = 0;
-        // Writes the running cash into the bonus text field.
         while (TotalCashReward != RewardCash)
         {
             if (!audioSource.isPlaying)
@@ -137,7 +136,7 @@ public class GameUp : MonoBehaviour {
             }
             tempVal = Mathf.MoveTowards(tempVal, RewardCash, 700 * Time.deltaTime);
             TotalCashReward = (int)tempVal;
-            BonusRewardCash.text = TotalCashReward.ToString();
+            LevelRewardCash.text = TotalCashReward.ToString();
             yield return null;
         }
         yield return new WaitForSeconds(.5f);
@@ -337,8 +336,16 @@ public class GameUp : MonoBehaviour {
         {
             if (type.Equals(RewardType.Cash))
             {
-                
+                doubleReward("completed");
             }
+        }
+        else if (result.Equals(RewardVideoResults.Skipped))
+        {
+            doubleReward("incomplete");
+        }
+        else if (result.Equals(RewardVideoResults.Failed))
+        {
+            doubleReward("failed");
         }
 
     }

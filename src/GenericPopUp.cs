@@ -97,6 +97,13 @@ public class GenericPopUp : MonoBehaviour {
         {
             FindObjectOfType<GameController>().UpdateCash(100);
         }
+        else if (action.Equals("energyPurchase"))
+        {
+            if (FindObjectOfType<GameController>().buyFromCash(100))
+            {
+                FindObjectOfType<GameController>().EnergyAdd(1);
+            }
+        }
         
 		// Every action closes the popup, including unknown ones.
 		closePopUp();

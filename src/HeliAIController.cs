@@ -223,7 +223,7 @@ public class HeliAIController : MonoBehaviour
                     }
                 }
                 print("Sky diver index :" + i);
-                GameObject commado = skyDivers[currentSkyDiver].CommandoEnmey;
+                GameObject commado = skyDivers[i].CommandoEnmey;
                 commado.SetActive(true);
                 commado.transform.parent = null;
                 commado.GetComponent<SkyDiver>().AlertPos = skyDivers[i].AlertPos;
