@@ -91,6 +91,8 @@ namespace UnityEngine
             return objects.Where(g => g.activeInHierarchy).ToList();
         }
 
+        public static IEnumerable<Component> Components(GameObject go) { return go.components.ToList(); }
+
         internal static void Register(GameObject go) { objects.Add(go); }
 
         internal static IEnumerable<GameObject> Tree(GameObject root)
