@@ -48,7 +48,7 @@ public static class Program
             Host.LoadScene(words[1]);
         else if (command == "show" && words.Count == 1)
             ShowAll();
-        else if (target == null && words.Count > 1 && command != "show")
+        else if (target == null && words.Count > 1)
             Console.WriteLine("no active object " + words[1]);
         else if (command == "show")
             Show(words[1], target);

@@ -151,6 +151,16 @@ public static class Scenes
     static void BuildMission()
     {
         Make("Main Camera", null, typeof(Camera), typeof(CameraControl)).tag = "MainCamera";
+        // Built before the canvas, whose target count text is also named Target.
+        GameObject bullet = Place("Bullet", null, 100, 1, 0, typeof(BoxCollider), typeof(Rigidbody));
+        bullet.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 4);
+        bullet.GetComponent<Rigidbody>().isKinematic = true;
+        Bullet_Preset_Controller shot = bullet.AddComponent<Bullet_Preset_Controller>();
+        shot.Cam = Make("BulletCam", bullet.transform, typeof(Camera), typeof(MotionBlur));
+        shot.ChildBullet = Make("ChildBullet", bullet.transform, typeof(MeshRenderer));
+        shot.Explosion = Hidden(Make("Explosion", bullet.transform));
+        shot.Extras = new[] { Make("Trail", bullet.transform) };
+        Place("Target", null, 105, 1, 10, typeof(BoxCollider)).tag = "Body";
         GameObject canvas = Make("Canvas", null, typeof(RectTransform), typeof(AudioSource));
         GamePlayController gp = canvas.AddComponent<GamePlayController>();
         gp.click = Clip("click");
@@ -221,15 +231,6 @@ public static class Scenes
         doors.doors = new[] { new AutomaticDoorSystem.Door { Name = "DoorHinge", rotation = AutomaticDoorSystem.Rotation.Y, door = Make("DoorLeaf", door.transform).transform } };
         doors.tags = new[] { "Player" };
 
-        GameObject bullet = Place("Bullet", null, 100, 1, 0, typeof(BoxCollider), typeof(Rigidbody));
-        bullet.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 4);
-        bullet.GetComponent<Rigidbody>().isKinematic = true;
-        Bullet_Preset_Controller shot = bullet.AddComponent<Bullet_Preset_Controller>();
-        shot.Cam = Make("BulletCam", bullet.transform, typeof(Camera), typeof(MotionBlur));
-        shot.ChildBullet = Make("ChildBullet", bullet.transform, typeof(MeshRenderer));
-        shot.Explosion = Hidden(Make("Explosion", bullet.transform));
-        shot.Extras = new[] { Make("Trail", bullet.transform) };
-        Place("Target", null, 105, 1, 10, typeof(BoxCollider)).tag = "Body";
         GameObject ragdoll = Place("Ragdoll", null, -30, 0, -10, typeof(BoxCollider));
         ragdoll.AddComponent<RagDollManager>();
     }
@@ -239,6 +240,7 @@ public static class Scenes
         GameObject go = Place(name, null, x, 20, 0, typeof(Rigidbody));
         go.GetComponent<Rigidbody>().isKinematic = true;
         hoMove move = go.AddComponent<hoMove>();
+        move.speed = 10;
         move.messages = path.waypoints.Select(w => "HeliHoMovePoint").ToArray();
         HeliAIController heli = go.AddComponent<HeliAIController>();
         heli.path = path;
