@@ -100,12 +100,12 @@ public class MissionTests : GameTest
         StartMission();
         Do("call Canvas Hud pause", "call Canvas pauseButtonsAction replay", "wait 0.1");
         Assert.Equal("Mission", Host.SceneName);
-        Assert.Equal(1f, Time.timeScale);
         Assert.Null(Find("PauseMenu"));
         Assert.True(PlayerPrefs.GetFloat("Timer") > 0f);
 
         Do("call Canvas Hud pause", "call Canvas pauseButtonsAction main", "wait 0.1");
         Assert.Equal("Main", Host.SceneName);
+        Assert.Equal(1f, Time.timeScale);
         Assert.Equal("NONE", PlayerPrefs.GetString("GameStatus"));
         Assert.Null(Find("GameUp Menu"));
     }
@@ -249,7 +249,7 @@ public class MissionTests : GameTest
         Wait(6f);
         Assert.Null(Find("Commando"));
         Wait(3.5f);
-        Assert.Equal(new Vector3(-20, 0, 20), Get<SkyDiver>("Commando").AlertPos.position);
+        Assert.Equal(new Vector3(-20, 0, 20), Get<UnityEngine.AI.NavMeshAgent>("Commando").destination);
         Assert.Equal("Destroy Heli", Text("IntroTitle"));
 
         Do("call FireHeli ApplyDamage 60");
@@ -276,9 +276,15 @@ public class MissionTests : GameTest
         Assert.Equal(100f, heli.engine.currentPower);
         Assert.Null(Find("Commando"));
 
-        heli.skyDivers[0].hoMoveNotDropPoint = new int[0];
+        GameObject spare = new GameObject("Spare"), group = new GameObject("Group");
+        spare.SetActive(false);
+        group.SetActive(false);
+        heli.skyDivers = new[] { new HeliAIController.SkyDivers { CommandoEnmey = spare, LeveLEnemiesGroup = group, hoMoveNotDropPoint = new int[0] }, heli.skyDivers[0] };
+        heli.skyDivers[1].hoMoveNotDropPoint = new int[0];
+        heli.totalSkyDivers = 2;
         Do("key PageDown", "wait 0.1");
         Assert.NotNull(Find("Commando"));
+        Assert.Null(Find("Spare"));
         Assert.Equal(1, heli.currentSkyDiver);
     }
 
