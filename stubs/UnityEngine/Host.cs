@@ -42,17 +42,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList())
-                Remove(go);
-            objects.Clear();
+            Clear();
             scenes.Clear();
-            coroutines.Clear();
-            invokes.Clear();
-            destroys.Clear();
             Input.pressed.Clear();
             Input.axes.Clear();
-            Physics.Reset();
-            LeanTween.Clear();
             AdsManager.instance = null;
             PlayerPrefs.Reload();
             Time.timeScale = 1f;
@@ -67,6 +60,19 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             Action build = scenes.First(s => s.Key == name).Value;
+            Clear();
+            SceneName = name;
+            Time.sinceLoad = 0;
+            building++;
+            build();
+            building--;
+            foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList())
+                Activate(go);
+        }
+
+        /// <summary>Removes every object with what runs on it.</summary>
+        static void Clear()
+        {
             foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList())
                 Remove(go);
             objects.Clear();
@@ -75,13 +81,6 @@ namespace UnityEngine
             destroys.Clear();
             Physics.Reset();
             LeanTween.Clear();
-            SceneName = name;
-            Time.sinceLoad = 0;
-            building++;
-            build();
-            building--;
-            foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList())
-                Activate(go);
         }
 
         internal static void RequestLoad(string name) { pendingScene = name; }

@@ -17,8 +17,7 @@ namespace UnityEngine
 
     public enum RigidbodyConstraints
     {
-        None,
-        FreezeAll = 126
+        None
     }
 
     public class Collider : Component

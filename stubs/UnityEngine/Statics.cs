@@ -23,7 +23,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape,
         RightControl,
         PageDown
