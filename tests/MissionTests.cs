@@ -69,6 +69,8 @@ public class MissionTests : GameTest
         Do("call Enemy damageHit 50");
         Wait(2.1f);
         Assert.Equal(expected, PlayerPrefs.GetInt("S1" + series + "_LevelComp"));
+        Assert.Equal(series == "Daily" ? "Done" : "", PlayerPrefs.GetString("DailyMission"));
+        Assert.Equal(series == "Support" ? 1 : 0, PlayerPrefs.GetInt("GameContracts"));
     }
 
     [Fact]
