@@ -36,14 +36,14 @@ public static class Program
         string command = words[0];
         GameObject target = words.Count > 1 ? GameObject.Find(words[1]) : null;
         if (command == "wait")
-            Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            Host.Run(Number(words[1]));
         else if (command == "key")
         {
             Host.Press(words[1]);
             Host.Run(0.04f);
         }
         else if (command == "axis")
-            Host.SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+            Host.SetAxis(words[1], Number(words[2]));
         else if (command == "load")
             Host.LoadScene(words[1]);
         else if (command == "show" && words.Count == 1)
