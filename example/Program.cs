@@ -25,7 +25,15 @@ public static class Program
             if (line.Length == 0 || line.StartsWith("#"))
                 continue;
             Console.WriteLine("> " + line);
-            Execute(line);
+            try
+            {
+                Execute(line);
+            }
+            catch (Exception e)
+            {
+                Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                Debug.LogError(inner.GetType().Name + ": " + inner.Message + " in " + line);
+            }
         }
     }
 
