@@ -77,15 +77,19 @@ public class AutomaticDoorSystem : MonoBehaviour
 
 	private void FixedUpdate()
 	{
+		// OpenDoor and CloseDoor step every moving door, and the triggers send all doors the same
+		// way, so one call per physics step is enough.
 		for (int i = 0; i < doors.Length; i++)
 		{
 			if (doors[i].isOpen)
 			{
 				OpenDoor();
+				return;
 			}
 			else if (doors[i].isClose)
 			{
 				CloseDoor();
+				return;
 			}
 		}
 	}

@@ -45,14 +45,21 @@ public class Bullet_Preset_Controller : MonoBehaviour
             Debug.DrawLine(transform.localPosition, Hit.transform.position);
             print(Hit.collider.gameObject.name);
 
-            Distance = Hit.distance;
+            // Once slow motion has started, Distance and the time scale are left to the zones below.
+            if (!StartCam)
+            {
+                Distance = Hit.distance;
+            }
 
             // Target tags start slow motion. Any other hit hides the camera and destroys the
             // bullet after 5 scaled seconds.
             if (Hit.collider.gameObject.tag == "Body" || Hit.collider.gameObject.tag == "Head" || Hit.collider.gameObject.tag == "Legs")
             {
+                if (!StartCam)
+                {
+                    Time.timeScale = 0.05f;
+                }
                 StartCam = true;
-                Time.timeScale = 0.05f;
             }
             else
             {

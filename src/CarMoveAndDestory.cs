@@ -40,9 +40,10 @@ public class CarMoveAndDestory : MonoBehaviour
             setDestination();
 
         }
+        // Takes the car's full health, so it is destroyed as a reported kill.
         if (Input.GetKeyDown(KeyCode.RightControl))
         {
-            CarDestroy();
+            damageHit(Health);
             print("destory");
         }
     }

@@ -98,6 +98,8 @@ public class EnemyAIController : MonoBehaviour
             currentHealth = 0;
             HealthBar.fillAmount =  0f;
             dead = true;
+            moveOnPath = false;
+            agent.Stop();
             Dead();
         }
     }

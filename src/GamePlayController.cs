@@ -129,9 +129,6 @@ public class GamePlayController : MonoBehaviour {
         // is restarted here.
         Time.timeScale = 1;
         time = PlayerPrefs.GetFloat("GPTime");
-		// This overwrites the stored mission time, so every session runs 400 seconds and the
-		// fallback below never fires.
-		time = 400;
         // A missing or zero stored time would end the game at once. It falls back to the first
         // level and 90 seconds.
         if (time <= 0)
@@ -211,8 +208,8 @@ public class GamePlayController : MonoBehaviour {
     }
 
     /// <summary>
-    /// LevelBonus is set to the running bonus here, overwriting anything addBonus added. The result
-    /// screen reads LevelBonus as the bonus cash.
+    /// The bonus is added to LevelBonus, on top of anything addBonus added. The result screen reads
+    /// LevelBonus as the bonus cash.
     /// </summary>
     public void addScoreBonus(int score, int bonus)
     {
@@ -220,7 +217,7 @@ public class GamePlayController : MonoBehaviour {
         myBonus = myBonus + bonus;
         scoreTxt.text = myScore.ToString();
         PlayerPrefs.SetInt("PlayerGameScore", myScore);
-        PlayerPrefs.SetInt("LevelBonus", myBonus);
+        PlayerPrefs.SetInt("LevelBonus", PlayerPrefs.GetInt("LevelBonus") + bonus);
     }
 
     void testLoadMain()

@@ -57,7 +57,7 @@ public abstract class GameTest : IDisposable
 
     /// <summary>Stores what the mission selection would, then loads the mission and runs its first
     /// frames.</summary>
-    protected static void StartMission(int level = 1, int targets = 3, string series = "Primary", int levelComp = 0)
+    protected static void StartMission(int level = 1, int targets = 3, string series = "Primary", int levelComp = 0, float time = 400f)
     {
         PlayerPrefs.SetString("GPSeason", "S1");
         PlayerPrefs.SetString("GPSeries", series);
@@ -65,6 +65,7 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.SetInt("S1" + series + "_LevelComp", levelComp == 0 ? level + 1 : levelComp);
         PlayerPrefs.SetString("GPTarget", "Kills");
         PlayerPrefs.SetInt("GPKills", targets);
+        PlayerPrefs.SetFloat("GPTime", time);
         Host.LoadScene("Mission");
         Wait(0.1f);
     }

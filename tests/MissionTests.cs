@@ -12,9 +12,9 @@ public class MissionTests : GameTest
     [Fact]
     public void Clock_CountsDownAndTimeOutEndsInMainWithGameOver()
     {
-        StartMission();
+        StartMission(time: 120f);
         Wait(1f);
-        Assert.Equal("00:6:38", Text("Timer"));
+        Assert.Equal("00:1:58", Text("Timer"));
         Assert.Equal(0, PlayerPrefs.GetInt("LevelBonus"));
 
         Play.time = 1.5f;
@@ -25,15 +25,23 @@ public class MissionTests : GameTest
     }
 
     [Fact]
+    public void Clock_NoStoredTimeFallsBackToTheFirstLevelAndNinetySeconds()
+    {
+        StartMission(3, time: 0f);
+        Wait(1f);
+        Assert.Equal(0, Play.level);
+        Assert.Equal("00:1:28", Text("Timer"));
+    }
+
+    [Fact]
     public void Scoring_ScoreAndBonusAddUpAndAHeadShotShowsForTwoSeconds()
     {
         StartMission();
-        Do("call Canvas addScoreBonus 100 10", "call Canvas addScoreBonus 100 10");
+        Do("call Canvas addBonus 5", "call Canvas addScoreBonus 100 10", "call Canvas addScoreBonus 100 10");
         Assert.Equal("200", Text("Score"));
         Assert.Equal(200, PlayerPrefs.GetInt("PlayerGameScore"));
-        Assert.Equal(20, PlayerPrefs.GetInt("LevelBonus"));
-        Do("call Canvas addBonus 5", "call Canvas getHitScore 7");
         Assert.Equal(25, PlayerPrefs.GetInt("LevelBonus"));
+        Do("call Canvas getHitScore 7");
         Assert.Equal("7", Text("Score"));
 
         Do("call Canvas getHitPoint Head", "wait 1.5", "call Canvas getHitPoint Body", "wait 1.5");
@@ -200,7 +208,11 @@ public class MissionTests : GameTest
         Do("call Enemy damageHit 40", "call Enemy damageHit 40");
         Assert.Equal("2 Remaining", Text("Progress"));
         Assert.True(Get<Animator>("Enemy").parameters["Death"]);
-        Wait(3.1f);
+        Vector3 fallen = Find("Enemy").transform.position;
+        Wait(2.9f);
+        Assert.Equal(fallen, Find("Enemy").transform.position);
+        Assert.Equal(2, enemy.currentIndex);
+        Wait(0.2f);
         Assert.Null(Find("Enemy"));
     }
 
@@ -232,12 +244,12 @@ public class MissionTests : GameTest
     }
 
     [Fact]
-    public void Car_RightControlBlowsItUpWithoutAKill()
+    public void Car_RightControlBlowsItUpAsAKill()
     {
         StartMission();
         Do("key RightControl", "wait 2.1");
         Assert.Null(Find("Car"));
-        Assert.Equal("", Text("Progress"));
+        Assert.Equal("2 Remaining", Text("Progress"));
     }
 
     [Fact]
@@ -300,6 +312,17 @@ public class MissionTests : GameTest
         Assert.Equal(90f, leaf.localEulerAngles.y, 1);
         Do("move Player 0 0 30", "wait 1.2");
         Assert.Equal(start, leaf.localRotation);
+
+        // A pair of doors swings at the speed of one.
+        GameObject pair = new GameObject("Pair");
+        pair.transform.position = new Vector3(0, 0, 40);
+        pair.AddComponent<BoxCollider>().isTrigger = true;
+        AutomaticDoorSystem system = pair.AddComponent<AutomaticDoorSystem>();
+        system.doors = new[] { "Left", "Right" }.Select(n => new AutomaticDoorSystem.Door { Name = n + "Hinge", rotation = AutomaticDoorSystem.Rotation.Y, door = new GameObject(n).transform }).ToArray();
+        system.tags = new[] { "Player" };
+        Do("wait 0.1", "move Player 0 0 40", "wait 0.2");
+        Assert.InRange(Find("Left").transform.localEulerAngles.y, 30f, 75f);
+        Assert.Equal(Find("Left").transform.localRotation, Find("Right").transform.localRotation);
     }
 
     [Fact]
@@ -310,10 +333,12 @@ public class MissionTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Do("move Target 100 1 6", "wait 0.1");
         Assert.Equal(0.05f, Time.timeScale);
-        Wait(42f, 0.1f);
+        Wait(2f);
+        Assert.True(Time.timeScale > 0.5f);
+        Wait(2f);
         Assert.NotNull(Find("Explosion"));
         Assert.Null(Find("BulletCam").transform.parent);
-        Wait(82f, 0.1f);
+        Wait(8f);
         Assert.Null(Find("Bullet"));
         Assert.Equal(1f, Time.timeScale);
     }
