@@ -222,14 +222,14 @@ public class GameController : MonoBehaviour
                 int tValue = currentXp - nextTargetXp;
                 PlayerPrefs.SetInt("curr_xp", tValue);
                 currentXp = PlayerPrefs.GetInt("curr_xp");
-                // The refresh with 0 cannot recurse again, because surplus below the new need
-                // fails this check. Large surpluses carry only one level per call.
-                setHeaderUI("xp", 0);
                 setHeaderUI("lvl", 1);
                 // Re-reads the level table after curr_lvl has risen, so the target becomes the
                 // next level's xp_need.
                 TextAsset playerXml = Resources.Load("CustomData/PlayerLevels") as TextAsset;
                 readingXmlData(playerXml.text);
+                // The refresh with 0 checks the surplus against the new need, so it recurses only
+                // while the surplus covers that level too.
+                setHeaderUI("xp", 0);
                 nextTargetXp = xpNeeded;
                 xpText.text = currentXp.ToString() + "/" + nextTargetXp.ToString();
                 xpBar.fillAmount = (float)((float)currentXp / (float)nextTargetXp);
@@ -346,11 +346,14 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds the reward whatever the result or type is.
+    /// Adds the reward as cash only for a completed video with a cash reward.
     /// </summary>
     void CollectRewards(RewardVideoResults result, RewardType type, int _rewards)
     {
-        UpdateCash(_rewards);
+        if (result.Equals(RewardVideoResults.Completed) && type.Equals(RewardType.Cash))
+        {
+            UpdateCash(_rewards);
+        }
     }
 
     // Update is called once per frame
@@ -568,16 +571,16 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Starts the counter from the stored total. A second call before it finishes restarts from the
-    /// stored value and replaces the pending amount.
+    /// stored value and adds to the pending amount.
     /// </summary>
     public void UpdateCash(int inc)
     {
         // isCounter is never reset, so the timers keep running after the first update.
         isCounter = true;
         cashCurrent = PlayerPrefs.GetInt("total_cash");
-        cashTarget = PlayerPrefs.GetInt("total_cash") + inc;
+        cashTarget = PlayerPrefs.GetInt("total_cash") + cashValue + inc;
         isCashUpdated = true;
-        cashValue = inc;
+        cashValue += inc;
 
 
         CashEffect.Play();
@@ -590,8 +593,8 @@ public class GameController : MonoBehaviour
 
         isCounter = true;
         goldCurrent = PlayerPrefs.GetInt("total_gold");
-        goldTarget = PlayerPrefs.GetInt("total_gold") + inc;
-        goldValue = inc;
+        goldTarget = PlayerPrefs.GetInt("total_gold") + goldValue + inc;
+        goldValue += inc;
         isGoldUpdated = true;
         GoldEffect.Play();
 

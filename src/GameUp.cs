@@ -275,16 +275,17 @@ public class GameUp : MonoBehaviour {
                 xpBar.fillAmount = (float)xpBoost / GameC.nextTargetXp;
                 XPReward.text = "LvL "+GameC.currentLvl.ToString();
                 XPNeededTxt.text = xpBoost + "/" + GameC.nextTargetXp.ToString();
-                // Reaching the level threshold stops the fill and plays the level-up effect.
+                // Reaching the level threshold stops the fill, plays the level-up effect and shows
+                // the Collect button.
                 if (xpBoost >= GameC.nextTargetXp)
                 {
                     xpBar.fillAmount = 1;
                     isBoost = false;
                     LvLParticles.Play(true);
                     XPReward.text = "LvL " + GameC.currentLvl.ToString();
+                    CollectButtton.SetActive(true);
                 }
-                // The Collect button appears only once the bar reaches the earned XP, or in the
-                // same frame that it does.
+                // It also appears once the bar reaches the earned XP.
                 if (xpBoost >= targetXp)
                 {
                     xpBoost = targetXp;
@@ -297,8 +298,8 @@ public class GameUp : MonoBehaviour {
 
     public void collectReward()
     {
-        // The mission cash and gold are multiplied by counter, but the bonus is added only once.
-        GameC.UpdateCash(PlayerPrefs.GetInt("CashReward") * counter + PlayerPrefs.GetInt("LevelBonus"));
+        // The mission cash, bonus and gold are multiplied by counter, as the texts show them.
+        GameC.UpdateCash((PlayerPrefs.GetInt("CashReward") + PlayerPrefs.GetInt("LevelBonus")) * counter);
         GameC.UpdateGold(PlayerPrefs.GetInt("GoldReward") * counter);
         GameC.UpdateScore(PlayerPrefs.GetInt("PlayerGameScore") * counter);
         GamePlayController.isOver = false;

@@ -108,16 +108,16 @@ public class MainMenuTests : GameTest
         Do("call Canvas UpdateCash 250", "wait 0.02");
         Assert.Equal("1510", Text("Cash"));
         Assert.Equal(1500, PlayerPrefs.GetInt("total_cash"));
-        Do("call Canvas UpdateGold 5", "wait 2");
-        Assert.Equal("1750", Text("Cash"));
-        Assert.Equal(1750, PlayerPrefs.GetInt("total_cash"));
-        Assert.Equal("105", Text("Gold"));
+        Do("call Canvas UpdateGold 5", "wait 0.2", "call Canvas UpdateCash 50", "call Canvas UpdateGold 2", "wait 2");
+        Assert.Equal("1800", Text("Cash"));
+        Assert.Equal(1800, PlayerPrefs.GetInt("total_cash"));
+        Assert.Equal("107", Text("Gold"));
 
         GameController gc = Get<GameController>("Canvas");
         Assert.True(gc.buyFromCash(1000));
         Assert.True(gc.buyFromGold(5));
-        Assert.Equal("750", Text("Cash"));
-        Assert.Equal(100, PlayerPrefs.GetInt("total_gold"));
+        Assert.Equal("800", Text("Cash"));
+        Assert.Equal(102, PlayerPrefs.GetInt("total_gold"));
     }
 
     [Fact]
@@ -140,10 +140,13 @@ public class MainMenuTests : GameTest
         Assert.Equal("2", Text("Level"));
         Assert.Equal(20, PlayerPrefs.GetInt("curr_xp"));
         Assert.Equal(0.1f, Get<Image>("XPBar").fillAmount, 3);
+        Do("call Canvas UpdateXP 500");
+        Assert.Equal("20/400", Text("XP"));
+        Assert.Equal("4", Text("Level"));
 
         Do("call Canvas UpdateLevel 1", "call Canvas UpdateScore 50");
         Assert.Equal("Level 1 Up", Text("Callback"));
-        Assert.Equal("3", Text("Level"));
+        Assert.Equal("5", Text("Level"));
         Assert.Equal("50", Text("Score"));
     }
 
@@ -191,9 +194,12 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
-    public void FreeCash_TheRewardedVideoPaysItsAmount()
+    public void FreeCash_OnlyACompletedRewardedVideoPaysItsAmount()
     {
         StartMain();
+        Do("call Canvas freeCashButton", "wait 1");
+        Assert.Equal(1500, PlayerPrefs.GetInt("total_cash"));
+        AdsManager.Instance.RewardedVideoAnswer = RewardVideoResults.Completed;
         Do("call Canvas freeCashButton", "wait 1");
         Assert.Equal("1600", Text("Cash"));
         Assert.Equal(1600, PlayerPrefs.GetInt("total_cash"));
@@ -247,6 +253,17 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void MissionComplete_XpPastTheNextLevelStopsAtItAndStillShowsCollect()
+    {
+        PlayerPrefs.SetInt("curr_lvl", 5);
+        PlayerPrefs.SetString("GameStatus", "GameUp");
+        PlayerPrefs.SetInt("XpReward", 1100);
+        StartMain(25f);
+        Assert.Equal("700/700", Text("XPNeededTxt"));
+        Assert.NotNull(Find("Collect"));
+    }
+
+    [Fact]
     public void GameOver_ContinuePaysBonusAndScore()
     {
         PlayerPrefs.SetString("GameStatus", "GameOver");
@@ -274,7 +291,7 @@ public class MainMenuTests : GameTest
         Assert.Equal("40", Text("LevelRewardGold"));
 
         Do("call \"GameUp Menu\" collectReward", "wait 5");
-        Assert.Equal(1500 + 100 + 1000 + 30, PlayerPrefs.GetInt("total_cash"));
+        Assert.Equal(1500 + 100 + 1000 + 60, PlayerPrefs.GetInt("total_cash"));
         Assert.Equal(140, PlayerPrefs.GetInt("total_gold"));
     }
 
