@@ -63,7 +63,6 @@ public class GamePlayController : MonoBehaviour {
     private int targetKilledShotgun = 0;
     InputControl inputControl;
     int myScore = 0;
-    int myBonus = 0;
 
     public GameObject CanvasObj;
 
@@ -214,7 +213,6 @@ public class GamePlayController : MonoBehaviour {
     public void addScoreBonus(int score, int bonus)
     {
         myScore = myScore + score;
-        myBonus = myBonus + bonus;
         scoreTxt.text = myScore.ToString();
         PlayerPrefs.SetInt("PlayerGameScore", myScore);
         PlayerPrefs.SetInt("LevelBonus", PlayerPrefs.GetInt("LevelBonus") + bonus);
