@@ -37,7 +37,7 @@ public abstract class GameTest : IDisposable
             Program.Execute(line);
     }
 
-    protected static void Wait(float seconds, float step = 0.02f) { Host.Run(seconds, step); }
+    protected static void Wait(float seconds) { Host.Run(seconds); }
 
     protected static GameObject Find(string name) { return GameObject.Find(name); }
 
